@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+    public class ExcavatorLoaderSettings : ExcavatorSettings
+    {
+        public bool areTracksBlockingBucketOpening = false;
+        public bool usesLevelCylinder = false;
+    }
+}
