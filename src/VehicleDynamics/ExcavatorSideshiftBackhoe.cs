@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace VehicleDynamics {
 public class ExcavatorSideshiftBackhoe : IExcavatorSideshiftBackhoe,IVehicleReliant
 {
-    private bool _enabled;
+    private bool _enabled = true;
     private bool _aguilonMode;
     private float _swingPosition, _boomPosition, _armPosition, _bucketPosition,_sideshiftPosition;
     private ExcavatorBackhoeSettings _settings;

@@ -1,0 +1,109 @@
+using System.Linq;
+using UnityEngine;
+using VehicleDynamics;
+using VehiclePhysics;
+using VehiclePhysics.Specialized;
+
+namespace Example
+{
+    /// <summary>
+    /// Builds the objects that the simulator's scenes and prefabs hold, as Unity would load them.
+    /// </summary>
+    public static class Scene
+    {
+        public static VPHydraulicTrackedVehicleController Excavator()
+        {
+            var root = new GameObject("Excavator");
+            var physics = root.AddComponent<VPHydraulicTrackedVehicleController>();
+            physics.AddInternalObject(new EnergyProvider());
+            var control = root.AddComponent<ExcavatorLoaderControl>();
+            control.swingJoint = Joint("Swing", root.transform, new Vector3(0, 1, 0));
+            control.boomJoint = Joint("Boom", control.swingJoint, new Vector3(0, 0.5f, 0.5f));
+            control.armJoint = Joint("Arm", control.boomJoint, new Vector3(0, 0, 3));
+            control.rearBucketJoint = Joint("RearBucket", control.armJoint, new Vector3(0, 0, 2));
+            control.frontBucketJoint = Joint("FrontBucket", control.rearBucketJoint, new Vector3(0, 0, 0.5f));
+            var joints = new[] { control.swingJoint, control.boomJoint, control.armJoint, control.rearBucketJoint };
+            root.AddComponent<VPPIntegration>().miscellaneousTransforms = joints.Select(joint => Child("Direction", joint, Vector3.zero).transform).ToArray();
+            root.AddComponent<HydraulicsPrelubrication>();
+            root.AddComponent<Starter>();
+            return physics;
+        }
+
+        public static VPHydraulicTrackedVehicleController SideshiftExcavator()
+        {
+            var root = new GameObject("SideshiftExcavator");
+            var physics = root.AddComponent<VPHydraulicTrackedVehicleController>();
+            physics.AddInternalObject(new EnergyProvider());
+            var control = root.AddComponent<ExcavatorControl>();
+            control.swingJoint = Joint("Swing", root.transform, Vector3.up);
+            control.sideshiftJoint = Joint("Sideshift", control.swingJoint, Vector3.forward);
+            root.AddComponent<Starter>();
+            return physics;
+        }
+
+        public static VPTrackedVehicleController Bulldozer()
+        {
+            var root = new GameObject("Bulldozer");
+            var physics = root.AddComponent<VPTrackedVehicleController>();
+            Child("Blade", root.transform, Vector3.zero).AddComponent<WheelLoaderControl>().boomJoint = Child("BladeBoom", root.transform, new Vector3(0, 1, 2)).transform;
+            Child("Ripper", root.transform, Vector3.zero).AddComponent<WheelLoaderControl>().boomJoint = Child("RipperBoom", root.transform, new Vector3(0, 1, -2)).transform;
+            root.AddComponent<StabilizersControl>();
+            root.AddComponent<GrillDryControl>();
+            return physics;
+        }
+
+        public static VPDieselElectricController RigidFrameHauler()
+        {
+            var physics = new GameObject("RigidFrameHauler").AddComponent<VPDieselElectricController>();
+            physics.reverseSpeedLimitKph = 8;
+            return physics;
+        }
+
+        public static VPVehicleController Truck()
+        {
+            var root = new GameObject("Truck");
+            var physics = root.AddComponent<VPVehicleController>();
+            physics.differential.gearRatio = 3f;
+            root.AddComponent<RabbitTurtleController>();
+            return physics;
+        }
+
+        public static void StartEngine(VehicleBase vehicle, bool running)
+        {
+            vehicle.data.Set(Channel.Vehicle, VehicleData.EngineWorking, running ? 1 : 0);
+        }
+
+        public static void Collide(Transform joint, Vector3 point, Vector3 normal)
+        {
+            joint.gameObject.SendMessage("OnCollisionEnter", new Collision { contacts = new[] { new ContactPoint { point = point, normal = normal } } });
+        }
+
+        private static Transform Joint(string name, Transform parent, Vector3 localPosition)
+        {
+            var joint = Child(name, parent, localPosition);
+            joint.AddComponent<CollisionChecker>();
+            return joint.transform;
+        }
+
+        private static GameObject Child(string name, Transform parent, Vector3 localPosition)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            child.transform.localPosition = localPosition;
+            return child;
+        }
+    }
+
+    /// <summary>
+    /// Plays the part of VPP's starter: the engine runs once the key reaches ignite, and stops with the key off.
+    /// </summary>
+    public class Starter : MonoBehaviour
+    {
+        private void Update()
+        {
+            var vehicle = GetComponent<VehicleBase>();
+            int key = vehicle.data.Get(Channel.Input, InputData.Key);
+            if (key != 0) Scene.StartEngine(vehicle, key > 0);
+        }
+    }
+}

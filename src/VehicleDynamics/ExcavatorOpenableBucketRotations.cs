@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+    public partial class ExcavatorOpenableBucket
+    {
+        private Quaternion _sideshiftLocalRotation;
+        private Quaternion initialBucketRotation;
+    }
+}

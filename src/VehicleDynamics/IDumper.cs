@@ -1,0 +1,8 @@
+namespace VehicleDynamics
+{
+    public interface IDumper
+    {
+        bool FloatingDump { get; }
+        void SetFloatingDump(bool floatingDump);
+    }
+}

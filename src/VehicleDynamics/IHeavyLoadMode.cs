@@ -1,0 +1,8 @@
+namespace VehicleDynamics
+{
+    public interface IHeavyLoadMode
+    {
+        bool IsActive { get; }
+        void SetActive(bool _enable);
+    }
+}

@@ -1,0 +1,8 @@
+namespace VehicleDynamics
+{
+    public interface IMachineryBlade : IWheelLoaderWrapper
+    {
+        float BoomPosition { get; }
+        float BucketPosition { get; }
+    }
+}

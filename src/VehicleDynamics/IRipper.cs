@@ -1,0 +1,6 @@
+namespace VehicleDynamics
+{
+    public interface IRipper : IWheelLoaderWrapper
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+    public interface IStabilizers
+    {
+        float LefttInput { get; }
+        float RightInput { get; }
+        float LeftPositionRatio { get; }
+        float RightPositionRatio { get; }
+        Vector3 LeftPosition { get; }
+        Vector3 RightPosition { get; }
+        void SetLeftInput(float input);
+        void SetRightInput(float input);
+        bool IsMoving();
+    }
+}

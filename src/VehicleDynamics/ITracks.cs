@@ -1,0 +1,14 @@
+namespace VehicleDynamics
+{
+    public interface ITracks
+    {
+        float LeftTrack { get; }
+        float RightTrack { get; }
+        bool IsBlocked { get; }
+        void SetLeftTrackInput(float input);
+        void SetRightTrackInput(float input);
+        bool AreTracksMoving();
+        void SetBlocked(object blocker, bool isBlocked);
+        void SetSpeedRate(object identity, float rate);
+    }
+}

@@ -1,0 +1,8 @@
+namespace VehicleDynamics
+{
+    public interface IVehicleInput
+    {
+        void SetBrakeBusChannel(int channel);
+        void SetBrake(float value);
+    }
+}

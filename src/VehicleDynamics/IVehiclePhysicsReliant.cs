@@ -1,0 +1,9 @@
+using VehiclePhysics;
+
+namespace VehicleDynamics
+{
+    public interface IVehiclePhysicsReliant
+    {
+        void SetVehiclePhysics(VehicleBase vehiclebase);
+    }
+}

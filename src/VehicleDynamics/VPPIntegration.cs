@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+    public class VPPIntegration : MonoBehaviour
+    {
+        public Transform[] miscellaneousTransforms;
+    }
+}

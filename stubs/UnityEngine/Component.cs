@@ -1,0 +1,54 @@
+// Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour (with Invoke by name after a delay).
+using System;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+
+        internal virtual Component CloneFor(GameObject owner)
+        {
+            var copy = (Component)MemberwiseClone();
+            copy.gameObject = owner;
+            copy.destroyed = false;
+            return copy;
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool started;
+
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (MonoBehaviour)base.CloneFor(owner);
+            copy.started = false;
+            return copy;
+        }
+
+        public void Invoke(string methodName, float time)
+        {
+            var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (method == null) throw new MissingMethodException(GetType().Name, methodName);
+            PlayerLoop.Schedule(this, method, Time.time + time);
+        }
+
+        internal void CallMessage(string methodName)
+        {
+            GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(this, null);
+        }
+    }
+}
