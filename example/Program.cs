@@ -1,4 +1,7 @@
 using System;
+using TellaDor;
+using TellaDor.Services;
+using TellaDor.Services.Infraction;
 using UnityEngine;
 using VehicleDynamics;
 using VehiclePhysics.Specialized;
@@ -10,6 +13,42 @@ namespace Example
         public static void Main()
         {
             RunExcavator();
+            PlayerLoop.Reset();
+            RunInfractions();
+        }
+
+        private static void RunInfractions()
+        {
+            Console.WriteLine();
+            Console.WriteLine("== Exercise with infractions: the simulator and the instructor's post");
+            Scene.RegisterAssets(ScriptableObject.CreateInstance<ExcavatorBackhoeSettings>());
+            var simulator = Scene.Install(TellaDorInstaller.ApplicationMode.Simulator);
+            var instructor = Scene.Install(TellaDorInstaller.ApplicationMode.Instructor);
+            var exercise = ExerciseConfiguration.Load("Data/Exercises/ExcavatorStart.json");
+            simulator.Resolve<IOrchestrator>().LoadExercise(exercise);
+            instructor.Resolve<IOrchestrator>().LoadExercise(exercise);
+            var simulatorInfractions = simulator.Resolve<IInfractionService>();
+            var instructorInfractions = instructor.Resolve<IInfractionService>();
+            Console.WriteLine($"max points: simulator security={simulatorInfractions.SecurityMaxPoints} efficiency={simulatorInfractions.EfficiencyMaxPoints}; instructor security={instructorInfractions.SecurityMaxPoints} efficiency={instructorInfractions.EfficiencyMaxPoints}");
+            foreach (var (post, service) in new[] { ("simulator", simulatorInfractions), ("instructor", instructorInfractions) })
+            {
+                service.SubscribeAnyInfraction(data => Console.WriteLine($"[{post}] infraction {(int)data.Id:000} \"{data.LocutionKey}\" {data.Category} -{data.Points} at t={data.Time:F1}s"));
+                service.SubscribeInfractionPoints(points => Console.WriteLine($"[{post}] points: security={points.CurrentSecurityPoints} efficiency={points.CurrentEfficiencyPoints}"));
+            }
+
+            Console.WriteLine("driver holds the key at ignite during the prelubrication");
+            simulator.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<IIgnitionController>().SetKeyStatus(IgnitionState.Ignite);
+            PlayerLoop.Run(4f);
+            Console.WriteLine("driver engages first gear without the clutch");
+            var dataBus = simulator.Resolve<IDataBusService>();
+            dataBus.Write(DataBusKey.IsAutomatic, false);
+            dataBus.Write(DataBusKey.EngineRunning, true);
+            dataBus.Write(DataBusKey.ClutchPedal, 0f);
+            dataBus.Write(DataBusKey.Gear, 1);
+            Console.WriteLine($"simulator counts: security={simulatorInfractions.Count(Category.Security)} efficiency={simulatorInfractions.Count(Category.Efficiency)}");
+            simulator.Resolve<IOrchestrator>().EndExercise();
+            simulator.Resolve<IOrchestrator>().UnloadExercise();
+            instructor.Resolve<IOrchestrator>().UnloadExercise();
         }
 
         private static void RunExcavator()

@@ -1,5 +1,9 @@
 using System.Linq;
+using TellaDor;
+using TellaDor.Services;
+using TellaDor.Services.Infraction;
 using UnityEngine;
+using Zenject;
 using VehicleDynamics;
 using VehiclePhysics;
 using VehiclePhysics.Specialized;
@@ -66,6 +70,37 @@ namespace Example
             physics.differential.gearRatio = 3f;
             root.AddComponent<RabbitTurtleController>();
             return physics;
+        }
+
+        public static void RegisterAssets(ExcavatorSettings settings)
+        {
+            var staticInfo = ScriptableObject.CreateInstance<VehicleStaticInfo>();
+            staticInfo.Prefab = Excavator().gameObject;
+            staticInfo.ExcavatorSettings = settings;
+            Resources.Register("Vehicles/Excavator", staticInfo);
+            Resources.Register("Vehicles/ExcavatorPrefab", staticInfo.Prefab);
+
+            var infractions = new GameObject("Infractions");
+            infractions.AddComponent<Infractions>();
+            Infraction<WrongGearShiftInfraction>(infractions, InfractionId.WrongGearShift, Category.Efficiency);
+            Infraction<WrongIgnitionInfraction>(infractions, InfractionId.WrongIgnition, Category.Security);
+            Resources.Register("Prefabs/Infractions", infractions);
+        }
+
+        public static DiContainer Install(TellaDorInstaller.ApplicationMode mode)
+        {
+            var installer = new GameObject("Installer").AddComponent<TellaDorInstaller>();
+            installer.applicationMode = mode;
+            installer.Install(new DiContainer());
+            return installer.Container;
+        }
+
+        private static void Infraction<T>(GameObject root, InfractionId id, Category category) where T : InfractionMonobehaviour, new()
+        {
+            var infraction = Child(id.ToString(), root.transform, Vector3.zero).AddComponent<T>();
+            infraction.id = id;
+            infraction.category = category;
+            infraction.points = 5;
         }
 
         public static void StartEngine(VehicleBase vehicle, bool running)

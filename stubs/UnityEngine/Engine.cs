@@ -37,7 +37,13 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 
-        public static void Register(string path, Object asset) => assets[path] = asset;
+        public static void Register(string path, Object asset)
+        {
+            assets[path] = asset;
+            if (asset is GameObject prefab) prefab.RemoveFromScene();
+        }
+
+        internal static void Clear() => assets.Clear();
 
         public static T Load<T>(string path) where T : Object
         {

@@ -98,7 +98,37 @@ namespace UnityEngine
             }
         }
 
-        internal GameObject Clone(Transform parent)
+        internal void RemoveFromScene()
+        {
+            All.Remove(this);
+            foreach (var child in transform.Children) child.gameObject.RemoveFromScene();
+        }
+
+        internal GameObject Instantiate()
+        {
+            var clones = new Dictionary<Object, Object>();
+            var copy = Clone(null, clones);
+            foreach (var component in clones.Values.OfType<Component>().Where(c => !(c is Transform)))
+            {
+                for (var type = component.GetType(); type != typeof(Component); type = type.BaseType)
+                {
+                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var value = field.GetValue(component);
+                        if (value is Object reference && clones.TryGetValue(reference, out var clone)) field.SetValue(component, clone);
+                        else if (value is Object[] references && field.FieldType.IsArray)
+                        {
+                            var remapped = (Object[])Array.CreateInstance(field.FieldType.GetElementType(), references.Length);
+                            for (int i = 0; i < references.Length; i++) remapped[i] = references[i] != null && clones.TryGetValue(references[i], out var c) ? c : references[i];
+                            field.SetValue(component, remapped);
+                        }
+                    }
+                }
+            }
+            return copy;
+        }
+
+        private GameObject Clone(Transform parent, Dictionary<Object, Object> clones)
         {
             var copy = new GameObject(name);
             copy.activeSelf = activeSelf;
@@ -106,12 +136,15 @@ namespace UnityEngine
             copy.transform.localPosition = transform.localPosition;
             copy.transform.localRotation = transform.localRotation;
             copy.transform.localScale = transform.localScale;
+            clones[this] = copy;
+            clones[transform] = copy.transform;
             foreach (var component in components.Where(c => !(c is Transform)))
             {
                 var clone = component.CloneFor(copy);
                 copy.components.Add(clone);
+                clones[component] = clone;
             }
-            foreach (var child in transform.Children.ToArray()) child.gameObject.Clone(copy.transform);
+            foreach (var child in transform.Children.ToArray()) child.gameObject.Clone(copy.transform, clones);
             return copy;
         }
     }

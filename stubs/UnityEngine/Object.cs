@@ -37,8 +37,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            if (original is GameObject go) return go.Clone(null) as T;
-            if (original is Component component) return component.gameObject.Clone(null).GetComponents<Component>()[Array.IndexOf(component.gameObject.GetComponents<Component>(), component)] as T;
+            if (original is GameObject go) return go.Instantiate() as T;
             var copy = (T)original.MemberwiseClone();
             copy.destroyed = false;
             return copy;

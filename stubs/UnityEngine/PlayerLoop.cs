@@ -44,6 +44,8 @@ namespace UnityEngine
         {
             foreach (var go in GameObject.All.ToArray()) Object.DestroyImmediate(go);
             invokes.Clear();
+            Networking.NetworkServer.Listening.Clear();
+            Resources.Clear();
             Time.time = 0;
             Time.deltaTime = 0;
         }
