@@ -1,7 +1,10 @@
 using System;
+using System.Linq;
 using TellaDor;
+using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
+using TellaDor.Services.Telemetry;
 using UnityEngine;
 using VehicleDynamics;
 using VehiclePhysics.Specialized;
@@ -22,7 +25,8 @@ namespace Example
             Console.WriteLine();
             Console.WriteLine("== Exercise with infractions: the simulator and the instructor's post");
             Scene.RegisterAssets(ScriptableObject.CreateInstance<ExcavatorBackhoeSettings>());
-            var simulator = Scene.Install(TellaDorInstaller.ApplicationMode.Simulator);
+            var hud = Scene.Hud();
+            var simulator = Scene.Install(TellaDorInstaller.ApplicationMode.Simulator, hud);
             var instructor = Scene.Install(TellaDorInstaller.ApplicationMode.Instructor);
             var exercise = ExerciseConfiguration.Load("Data/Exercises/ExcavatorStart.json");
             simulator.Resolve<IOrchestrator>().LoadExercise(exercise);
@@ -36,9 +40,27 @@ namespace Example
                 service.SubscribeInfractionPoints(points => Console.WriteLine($"[{post}] points: security={points.CurrentSecurityPoints} efficiency={points.CurrentEfficiencyPoints}"));
             }
 
-            Console.WriteLine("driver holds the key at ignite during the prelubrication");
-            simulator.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<IIgnitionController>().SetKeyStatus(IgnitionState.Ignite);
-            PlayerLoop.Run(4f);
+            var screen = hud.GetComponentInChildren<HSCR_VehicleDashboard>();
+            foreach (var panel in screen.ChildInstances)
+            {
+                Console.WriteLine($"HUD panel {panel.name} under {panel.transform.parent.name}: localPosition={panel.transform.localPosition} localScale={panel.transform.localScale}");
+            }
+
+            Console.WriteLine("driver holds the key at ignite during the prelubrication, pressing the accelerator");
+            var dynamics = simulator.Resolve<IVehicleService>().MainVehicle.Dynamics;
+            dynamics.GetInteriorComponent<IIgnitionController>().SetKeyStatus(IgnitionState.Ignite);
+            var telemetry = simulator.Resolve<ITelemetryService>();
+            for (int frame = 1; frame <= 40; frame++)
+            {
+                dynamics.GetInteriorComponent<IHydraulicRPMControl>().SetAccelerator(frame / 40f);
+                telemetry.SetValue(TelemetryId.GasPedal, dynamics.GetInteriorComponent<IHydraulicRPMControl>().GetAccelerator());
+                PlayerLoop.RunFrame(0.1f);
+            }
+            var graph = screen.ChildInstances[0].GetComponentInChildren<TelemetryGraphManager>();
+            foreach (var channel in graph.Channels)
+            {
+                Console.WriteLine($"graph channel {channel.Id} {channel.Color}: last samples {string.Join(" ", channel.Samples.Skip(channel.Samples.Count - 5).Select(v => v.ToString("F3")))}");
+            }
             Console.WriteLine("driver engages first gear without the clutch");
             var dataBus = simulator.Resolve<IDataBusService>();
             dataBus.Write(DataBusKey.IsAutomatic, false);
@@ -49,6 +71,7 @@ namespace Example
             simulator.Resolve<IOrchestrator>().EndExercise();
             simulator.Resolve<IOrchestrator>().UnloadExercise();
             instructor.Resolve<IOrchestrator>().UnloadExercise();
+            Console.WriteLine($"after unload the HUD holds {screen.ChildInstances.Count} panels");
         }
 
         private static void RunExcavator()

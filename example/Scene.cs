@@ -1,8 +1,11 @@
 using System.Linq;
+using System.Reflection;
 using TellaDor;
+using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
 using UnityEngine;
+using UnityEngine.UI;
 using Zenject;
 using VehicleDynamics;
 using VehiclePhysics;
@@ -77,6 +80,14 @@ namespace Example
             var staticInfo = ScriptableObject.CreateInstance<VehicleStaticInfo>();
             staticInfo.Prefab = Excavator().gameObject;
             staticInfo.ExcavatorSettings = settings;
+            staticInfo.MotorVehicle.SerializedSettings.DashboardSettings.OffsetPosX = 0.05f;
+            staticInfo.MotorVehicle.SerializedSettings.DashboardSettings.OffsetPosY = 0.1f;
+            staticInfo.HudData = ScriptableObject.CreateInstance<HUDVehicleData>();
+            staticInfo.HudData.TouchScreenDashboardIndex = 3;
+            staticInfo.HudData.pivotDashboardVR = Prefab("PivotDashboardVR", new GameObject("PivotDashboardVR"));
+            Panel(staticInfo.HudData, HUDVehicleData.PanelType.DASHBOARD, true, Graph(new GameObject("Dashboard"), "MaqSimPedalsGraphManager"));
+            Panel(staticInfo.HudData, HUDVehicleData.PanelType.DASHBOARD2, false, new GameObject("Dashboard2"));
+            Panel(staticInfo.HudData, HUDVehicleData.PanelType.DASHBOARD_VR, false, new GameObject("DashboardVR"));
             Resources.Register("Vehicles/Excavator", staticInfo);
             Resources.Register("Vehicles/ExcavatorPrefab", staticInfo.Prefab);
 
@@ -87,12 +98,52 @@ namespace Example
             Resources.Register("Prefabs/Infractions", infractions);
         }
 
-        public static DiContainer Install(TellaDorInstaller.ApplicationMode mode)
+        public static DiContainer Install(TellaDorInstaller.ApplicationMode mode, GameObject hud = null)
         {
             var installer = new GameObject("Installer").AddComponent<TellaDorInstaller>();
             installer.applicationMode = mode;
+            installer.hud = hud;
             installer.Install(new DiContainer());
             return installer.Container;
+        }
+
+        public static GameObject Hud(bool isVrScreen = false)
+        {
+            var hud = new GameObject("HUD");
+            var screen = Child("VehicleDashboard", hud.transform, Vector3.zero).AddComponent<HSCR_VehicleDashboard>();
+            typeof(HSCR_VehicleDashboard).GetField("_isVrScreen", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, isVrScreen);
+            return hud;
+        }
+
+        public static GameObject Graph(GameObject panel, string manager)
+        {
+            var graph = Child("Graph", panel.transform, Vector3.zero);
+            var component = graph.AddComponent(typeof(HSCR_VehicleDashboard).Assembly.GetType("TellaDor.HUD." + manager));
+            float shade = 0.1f;
+            foreach (var field in component.GetType().GetFields().Where(f => f.FieldType == typeof(Selectable)))
+            {
+                var row = Child(field.Name + "Row", graph.transform, Vector3.zero);
+                field.SetValue(component, Child(field.Name, row.transform, Vector3.zero).AddComponent<Toggle>());
+                Child("Colour", row.transform, Vector3.zero).AddComponent<Image>().color = new Color(shade, 0.5f, 1f - shade);
+                shade += 0.1f;
+            }
+            foreach (var field in component.GetType().GetFields().Where(f => f.FieldType == typeof(Text)))
+            {
+                field.SetValue(component, Child(field.Name, graph.transform, Vector3.zero).AddComponent<Text>());
+            }
+            return panel;
+        }
+
+        private static void Panel(HUDVehicleData hudData, HUDVehicleData.PanelType type, bool showInGameScreen, GameObject panel)
+        {
+            panel.AddComponent<CanvasGroup>();
+            hudData.Panels[type] = new HUDVehicleData.PanelClass { Panel = Prefab("Panels/" + panel.name, panel), ShowInGameScreen = showInGameScreen, LocalPosition = new Vector3(0.1f, 0.2f, 1f) };
+        }
+
+        private static GameObject Prefab(string path, GameObject prefab)
+        {
+            Resources.Register(path, prefab);
+            return prefab;
         }
 
         private static void Infraction<T>(GameObject root, InfractionId id, Category category) where T : InfractionMonobehaviour, new()

@@ -2,7 +2,9 @@ using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
 using TellaDor.Services.SceneryService;
+using TellaDor.Services.Telemetry;
 using UnityEngine;
+using VRUILeapInteractionManager;
 using Zenject;
 
 namespace TellaDor
@@ -18,6 +20,7 @@ namespace TellaDor
 
         public ApplicationMode applicationMode = ApplicationMode.Simulator;
         public string infractionsPrefab = "Prefabs/Infractions";
+        public GameObject hud;
 
         public override void InstallBindings()
         {
@@ -30,6 +33,11 @@ namespace TellaDor
             Container.Bind<ISceneryService>().To<SceneryService>().AsSingle();
             Container.Bind<IVehicleService>().To<VehicleService>().AsSingle();
             Container.Bind<IOrchestrator>().To<Orchestrator>().AsSingle();
+            Container.Bind<ITelemetryService>().To<TelemetryService>().AsSingle();
+            Container.Bind<IAWSCameraService>().To<AWSCameraService>().AsSingle();
+            Container.Bind<IOutputService>().To<OutputService>().AsSingle();
+            Container.Bind<IGUIService>().FromInstance(new GUIService(Container, hud));
+            if (configuration.GetIntValue("Configuration_VRActive") != 0) Container.Bind<VRUILeapInteractionManagerFactory>().AsSingle();
             Container.Bind<ICoroutineService>().FromInstance(new GameObject("CoroutineService").AddComponent<CoroutineService>());
             Container.BindFactory<Infractions, InfractionsFactory>(container => container.InstantiatePrefab(Resources.Load<GameObject>(infractionsPrefab)).GetComponent<Infractions>());
 

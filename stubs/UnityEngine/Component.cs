@@ -48,7 +48,13 @@ namespace UnityEngine
 
         internal void CallMessage(string methodName)
         {
-            GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(this, null);
+            for (var type = GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                var method = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                if (method == null) continue;
+                method.Invoke(this, null);
+                return;
+            }
         }
     }
 }

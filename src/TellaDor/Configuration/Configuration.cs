@@ -31,6 +31,11 @@ namespace TellaDor.Configuration
             return value;
         }
 
+        public void SetValue(string key, string value)
+        {
+            _values[key] = value;
+        }
+
         public float GetFloatValue(string key)
         {
             return float.Parse(GetStrValue(key), CultureInfo.InvariantCulture);

@@ -18,6 +18,9 @@ namespace TellaDor.Services
         [Inject]
         private ExerciseTimeManager _exerciseTime;
 
+        [Inject]
+        private IGUIService _guiService;
+
         public event Action OnLoadComplete;
 
         public void LoadExercise(IExerciseConfiguration exerciseConfiguration)
@@ -25,6 +28,7 @@ namespace TellaDor.Services
             _contextService.SetExercise(exerciseConfiguration);
             _vehicleService.InitializeInScene(exerciseConfiguration);
             _infractionService.InitializeInScene(exerciseConfiguration);
+            _guiService.ShowHUD();
             _exerciseTime.StartExercise();
             OnLoadComplete?.Invoke();
         }
@@ -36,6 +40,7 @@ namespace TellaDor.Services
 
         public void UnloadExercise()
         {
+            _guiService.HideHUD();
             _infractionService.FinalizeInScene();
         }
     }

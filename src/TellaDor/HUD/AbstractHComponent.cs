@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TellaDor.HUD
+{
+    public abstract class AbstractHComponent : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.Services
+{
+    public interface ILogicCamera
+    {
+        AWSCamera.Pivot CurrentPivot { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace TellaDor.Services
+{
+    public enum BabelDeviceType
+    {
+        numConfigHud
+    }
+
+    public interface IOutputService
+    {
+        void ChangeBabelModuleParameter(BabelDeviceType parameter, int value);
+    }
+}

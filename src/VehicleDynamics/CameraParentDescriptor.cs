@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+    public class CameraParentDescriptor : MonoBehaviour
+    {
+        public GameObject CameraPivotParent;
+    }
+}

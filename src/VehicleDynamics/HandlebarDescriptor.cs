@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VehicleDynamics
+{
+    public class HandlebarDescriptor : MonoBehaviour
+    {
+        public Transform handlebar;
+    }
+}
