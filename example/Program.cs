@@ -5,6 +5,8 @@ using TellaDor.HUD;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
 using TellaDor.Services.Telemetry;
+using TellaDor.Services.TrainingManager;
+using UnityEngine.EventSystems;
 using UnityEngine;
 using VehicleDynamics;
 using VehiclePhysics.Specialized;
@@ -18,6 +20,27 @@ namespace Example
             RunExcavator();
             PlayerLoop.Reset();
             RunInfractions();
+            PlayerLoop.Reset();
+            RunRouteCreator();
+        }
+
+        private static void RunRouteCreator()
+        {
+            Console.WriteLine();
+            Console.WriteLine("== Route creator");
+            Scene.RegisterAssets(ScriptableObject.CreateInstance<ExcavatorBackhoeSettings>());
+            var routes = Scene.Install(TellaDorInstaller.ApplicationMode.Simulator).Resolve<TrainingManagerEditorFreeRouteManager>();
+            var route = routes.CreateRoute(new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 10) });
+            Console.WriteLine($"route {route.Id} on line {route.LineRenderer.gameObject.name}: {string.Join(" ", route.Nodes)}");
+            var clickHandler = route.LineRenderer.GetComponent<IPointerClickHandler>();
+            var click = new PointerEventData { button = PointerEventData.InputButton.Left, pointerPressRaycast = new RaycastResult { worldPosition = new Vector3(10.2f, 0, 4) } };
+            clickHandler.OnPointerClick(click);
+            Console.WriteLine($"left click at {click.pointerPressRaycast.worldPosition}: {string.Join(" ", route.Nodes)}");
+            click.button = PointerEventData.InputButton.Right;
+            clickHandler.OnPointerClick(click);
+            Console.WriteLine($"right click at {click.pointerPressRaycast.worldPosition}: {string.Join(" ", route.Nodes)}");
+            var line = route.LineRenderer._unityEngineLineRender;
+            Console.WriteLine($"line drawn through {line.positionCount} points: {string.Join(" ", Enumerable.Range(0, line.positionCount).Select(line.GetPosition))}");
         }
 
         private static void RunInfractions()

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using RouteCreator;
 using TellaDor;
 using TellaDor.HUD;
 using TellaDor.Services;
@@ -96,6 +97,11 @@ namespace Example
             Infraction<WrongGearShiftInfraction>(infractions, InfractionId.WrongGearShift, Category.Efficiency);
             Infraction<WrongIgnitionInfraction>(infractions, InfractionId.WrongIgnition, Category.Security);
             Resources.Register("Prefabs/Infractions", infractions);
+
+            var routeLine = new GameObject("FreeRouteLine").AddComponent<FreeRouteLineRenderer>();
+            routeLine._unityEngineLineRender = routeLine.gameObject.AddComponent<LineRenderer>();
+            routeLine._meshCollider = routeLine.gameObject.AddComponent<MeshCollider>();
+            Resources.Register("Prefabs/FreeRouteLine", routeLine.gameObject);
         }
 
         public static DiContainer Install(TellaDorInstaller.ApplicationMode mode, GameObject hud = null)

@@ -1,8 +1,10 @@
+using RouteCreator;
 using TellaDor.Configuration;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
 using TellaDor.Services.SceneryService;
 using TellaDor.Services.Telemetry;
+using TellaDor.Services.TrainingManager;
 using UnityEngine;
 using VRUILeapInteractionManager;
 using Zenject;
@@ -20,6 +22,7 @@ namespace TellaDor
 
         public ApplicationMode applicationMode = ApplicationMode.Simulator;
         public string infractionsPrefab = "Prefabs/Infractions";
+        public string freeRouteLinePrefab = "Prefabs/FreeRouteLine";
         public GameObject hud;
 
         public override void InstallBindings()
@@ -40,6 +43,8 @@ namespace TellaDor
             if (configuration.GetIntValue("Configuration_VRActive") != 0) Container.Bind<VRUILeapInteractionManagerFactory>().AsSingle();
             Container.Bind<ICoroutineService>().FromInstance(new GameObject("CoroutineService").AddComponent<CoroutineService>());
             Container.BindFactory<Infractions, InfractionsFactory>(container => container.InstantiatePrefab(Resources.Load<GameObject>(infractionsPrefab)).GetComponent<Infractions>());
+            Container.Bind<TrainingManagerEditorFreeRouteManager>().AsSingle();
+            Container.BindFactory<FreeRouteLineRenderer, FreeRouteLineRenderer.FreeRouteLineRendererFactory>(container => container.InstantiatePrefab(Resources.Load<GameObject>(freeRouteLinePrefab)).GetComponent<FreeRouteLineRenderer>());
 
             if (applicationMode == ApplicationMode.Replay)
             {
