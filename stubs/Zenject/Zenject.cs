@@ -42,16 +42,12 @@ namespace Zenject
 
         public Binding Bind<TContract>() => new Binding(this, typeof(TContract));
 
-        public void BindInstance<T>(T instance) => Bind<T>().FromInstance(instance);
-
         public void BindFactory<T, TFactory>(Func<DiContainer, T> create) where TFactory : Factory<T>, new()
         {
             var factory = new TFactory { provider = () => create(this) };
-            BindInstance(factory);
+            Bind<TFactory>().FromInstance(factory);
             Bind<IFactory<T>>().FromInstance(factory);
         }
-
-        public bool HasBinding(Type contract) => bindings.ContainsKey(contract);
 
         public T Resolve<T>() => (T)Resolve(typeof(T));
 
@@ -60,8 +56,6 @@ namespace Zenject
             if (!bindings.TryGetValue(contract, out var provider)) throw new InvalidOperationException($"Zenject: no binding for {contract.Name}");
             return provider();
         }
-
-        public T Instantiate<T>() => (T)Single(typeof(T));
 
         public GameObject InstantiatePrefab(GameObject prefab)
         {
@@ -80,7 +74,7 @@ namespace Zenject
                 foreach (var field in type.GetFields(flags))
                 {
                     if (field.IsDefined(typeof(InjectAttribute))) field.SetValue(target, Resolve(field.FieldType));
-                    else if (field.IsDefined(typeof(InjectOptionalAttribute)) && HasBinding(field.FieldType)) field.SetValue(target, Resolve(field.FieldType));
+                    else if (field.IsDefined(typeof(InjectOptionalAttribute)) && bindings.ContainsKey(field.FieldType)) field.SetValue(target, Resolve(field.FieldType));
                 }
                 foreach (var property in type.GetProperties(flags).Where(p => p.IsDefined(typeof(InjectAttribute))))
                 {

@@ -8,7 +8,6 @@ namespace UnityEngine.Events
         private Action<T> listeners;
 
         public void AddListener(Action<T> call) => listeners += call;
-        public void RemoveListener(Action<T> call) => listeners -= call;
         public void Invoke(T value) => listeners?.Invoke(value);
     }
 }

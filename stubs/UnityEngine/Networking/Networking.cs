@@ -36,7 +36,6 @@ namespace UnityEngine.Networking
         private readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
 
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler) => handlers[msgType] = handler;
-        public void UnregisterHandler(short msgType) => handlers.Remove(msgType);
 
         internal void Receive(NetworkConnection from, short msgType, MessageBase msg)
         {
