@@ -23,7 +23,6 @@ namespace Example
         {
             var root = new GameObject("Excavator");
             var physics = root.AddComponent<VPHydraulicTrackedVehicleController>();
-            physics.AddInternalObject(new EnergyProvider());
             var control = root.AddComponent<ExcavatorLoaderControl>();
             control.swingJoint = Joint("Swing", root.transform, new Vector3(0, 1, 0));
             control.boomJoint = Joint("Boom", control.swingJoint, new Vector3(0, 0.5f, 0.5f));
@@ -41,7 +40,6 @@ namespace Example
         {
             var root = new GameObject("SideshiftExcavator");
             var physics = root.AddComponent<VPHydraulicTrackedVehicleController>();
-            physics.AddInternalObject(new EnergyProvider());
             var control = root.AddComponent<ExcavatorControl>();
             control.swingJoint = Joint("Swing", root.transform, Vector3.up);
             control.sideshiftJoint = Joint("Sideshift", control.swingJoint, Vector3.forward);

@@ -15,9 +15,9 @@ namespace UnityEngine
 
         internal virtual Component CloneFor(GameObject owner)
         {
-            var copy = (Component)MemberwiseClone();
+            var copy = (Component)Activator.CreateInstance(GetType(), true);
             copy.gameObject = owner;
-            copy.destroyed = false;
+            copy.name = owner.name;
             return copy;
         }
     }
@@ -25,18 +25,18 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled { get; set; } = true;
+
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (Behaviour)base.CloneFor(owner);
+            copy.enabled = enabled;
+            return copy;
+        }
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal bool started;
-
-        internal override Component CloneFor(GameObject owner)
-        {
-            var copy = (MonoBehaviour)base.CloneFor(owner);
-            copy.started = false;
-            return copy;
-        }
 
         public void Invoke(string methodName, float time)
         {

@@ -17,6 +17,7 @@ namespace UnityEngine
         }
     }
 
+    [System.Serializable]
     public struct Color
     {
         public float r, g, b, a;
@@ -58,7 +59,7 @@ namespace UnityEngine
 
     public class LineRenderer : Component
     {
-        private Vector3[] positions = new Vector3[0];
+        [SerializeField] private Vector3[] positions = new Vector3[0];
 
         public int positionCount
         {

@@ -103,22 +103,9 @@ namespace UnityEngine
         {
             var clones = new Dictionary<Object, Object>();
             var copy = Clone(null, clones);
-            foreach (var component in clones.Values.OfType<Component>().Where(c => !(c is Transform)))
+            foreach (var pair in clones.Where(pair => pair.Key is Component && !(pair.Key is Transform)).ToArray())
             {
-                for (var type = component.GetType(); type != typeof(Component); type = type.BaseType)
-                {
-                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        var value = field.GetValue(component);
-                        if (value is Object reference && clones.TryGetValue(reference, out var clone)) field.SetValue(component, clone);
-                        else if (value is Object[] references && field.FieldType.IsArray)
-                        {
-                            var remapped = (Object[])Array.CreateInstance(field.FieldType.GetElementType(), references.Length);
-                            for (int i = 0; i < references.Length; i++) remapped[i] = references[i] != null && clones.TryGetValue(references[i], out var c) ? c : references[i];
-                            field.SetValue(component, remapped);
-                        }
-                    }
-                }
+                CopySerializedFields(pair.Key, pair.Value, typeof(Component), clones);
             }
             return copy;
         }

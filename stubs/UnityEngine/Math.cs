@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine
 {
+    [Serializable]
     public struct Vector3
     {
         public float x, y, z;
@@ -44,6 +45,7 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
+    [Serializable]
     public struct Quaternion
     {
         public float x, y, z, w;

@@ -1,5 +1,6 @@
 // Stand-in for Vehicle Physics Pro's tracked vehicles and specialized machinery controls: inputs the project writes, rates and
-// positions it reads, and the joints whose transforms it uses. Fields only.
+// positions it reads, and the joints whose transforms it uses. Fields only, but for the energy provider that the hydraulic
+// controller builds for each vehicle.
 using UnityEngine;
 
 namespace VehiclePhysics.Specialized
@@ -15,6 +16,11 @@ namespace VehiclePhysics.Specialized
         public float leftTrackInput;
         public float rightTrackInput;
         public float fastIdleRpm;
+
+        public VPHydraulicTrackedVehicleController()
+        {
+            AddInternalObject(new EnergyProvider());
+        }
     }
 
     public class ExcavatorLoaderControl : MonoBehaviour
@@ -46,6 +52,7 @@ namespace VehiclePhysics.Specialized
 
     public class StabilizersControl : MonoBehaviour
     {
+        [System.Serializable]
         public class Stabilizer
         {
             public Transform joint;

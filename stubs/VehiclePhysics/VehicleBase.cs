@@ -40,11 +40,12 @@ namespace VehiclePhysics
         public float speed;
         private readonly List<object> internalObjects = new List<object>();
 
-        public void AddInternalObject(object internalObject) => internalObjects.Add(internalObject);
+        protected void AddInternalObject(object internalObject) => internalObjects.Add(internalObject);
 
         public object GetInternalObject(Type type) => internalObjects.Find(type.IsInstanceOfType);
     }
 
+    [Serializable]
     public class Differential
     {
         public float gearRatio = 1f;

@@ -97,6 +97,14 @@ namespace TellaDor.Tests
             Assert.Equal(0f, dashboard.GetComponent<CanvasGroup>().alpha);
             simulator.Resolve<IAWSCameraService>().ChangePivot(new AWSCamera.Pivot { Type = AWSCamera.PIVOT_TYPE.DRIVING });
             Assert.Equal(1f, dashboard.GetComponent<CanvasGroup>().alpha);
+
+            PlayerLoop.Run(0.3f);
+            simulator.Resolve<IGUIService>().HideHUD();
+            simulator.Resolve<IGUIService>().ShowHUD();
+            PlayerLoop.RunFrame(0.1f);
+            var graph = screen.ChildInstances[0].GetComponentInChildren<TelemetryGraphManager>();
+            Assert.Equal(new[] { TelemetryId.BrakePedal, TelemetryId.GasPedal, TelemetryId.Decelerator }, graph.Channels.Select(c => c.Id));
+            Assert.All(graph.Channels, c => Assert.Single(c.Samples));
         }
 
         [Fact]
@@ -133,15 +141,15 @@ namespace TellaDor.Tests
 
             var panel = Assert.Single(screen.ChildInstances);
             Assert.Equal(("DashboardVR", screen.transform), (panel.name, panel.transform.parent));
-            Assert.Same(simulator.Resolve<IVehicleService>().MainVehicle.Model3D.GetComponent<HandlebarDescriptor>().handlebar, screen.transform.parent.parent);
+            var model3D = simulator.Resolve<IVehicleService>().MainVehicle.Model3D;
+            Assert.Same(model3D.GetComponent<HandlebarDescriptor>().handlebar, screen.transform.parent.parent);
 
-            Object.DestroyImmediate(staticInfo.Prefab.GetComponent<HandlebarDescriptor>());
-            staticInfo.Prefab.AddComponent<CameraParentDescriptor>().CameraPivotParent = handlebar;
+            model3D.AddComponent<CameraParentDescriptor>().CameraPivotParent = model3D.GetComponent<HandlebarDescriptor>().handlebar.gameObject;
+            Object.DestroyImmediate(model3D.GetComponent<HandlebarDescriptor>());
             screen = Scene.Hud(isVrScreen: true).GetComponentInChildren<HSCR_VehicleDashboard>();
             simulator.Resolve<IGUIService>().HideHUD();
-            simulator.Resolve<IVehicleService>().SpawnVehicle();
             new GUIService(simulator, screen.transform.parent.gameObject).ShowHUD();
-            Assert.Same(simulator.Resolve<IVehicleService>().MainVehicle.Model3D.GetComponent<CameraParentDescriptor>().CameraPivotParent.transform, screen.transform.parent.parent);
+            Assert.Same(model3D.GetComponent<CameraParentDescriptor>().CameraPivotParent.transform, screen.transform.parent.parent);
         }
 
         [Fact]

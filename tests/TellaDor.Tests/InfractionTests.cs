@@ -6,6 +6,7 @@ using TellaDor.Services.Infraction;
 using TellaDor.Services.Replay;
 using UnityEngine;
 using VehicleDynamics;
+using VehiclePhysics;
 using Xunit;
 using Zenject;
 using Mode = TellaDor.TellaDorInstaller.ApplicationMode;
@@ -64,6 +65,8 @@ namespace TellaDor.Tests
             Assert.Equal((0, 1, 1), (service.Count(Category.Security), service.Count(Category.Efficiency), service.Count(InfractionId.WrongGearShift)));
             Assert.Equal(InfractionId.WrongGearShift, Assert.Single(postEvents).Id);
             Assert.Equal(40, Assert.Single(postPoints).CurrentEfficiencyPoints);
+            simulator.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<IIgnitionController>().SetKeyStatus(IgnitionState.Off);
+            Assert.Equal(0, instructor.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleBase.data.Get(Channel.Input, InputData.Key));
 
             instructor.Resolve<IOrchestrator>().UnloadExercise();
             ShiftGear(simulator, 0.1f, 3);
@@ -87,6 +90,7 @@ namespace TellaDor.Tests
             Simulator(new ExerciseConfiguration { Vehicle = "Vehicles/Excavator", Infractions = new[] { new InfractionData { ID = "033" } } });
 
             Assert.Equal(new[] { InfractionId.CollisionWithVehicle, InfractionId.GeneralCollision }, Enabled());
+            Assert.Empty(infractions.GetComponent<Infractions>().EnabledInfractions);
         }
 
         [Fact]
@@ -108,17 +112,24 @@ namespace TellaDor.Tests
         }
 
         [Fact]
-        public void InfractionsAreOffWhileTheVehicleSpawnsAndOnAgainTwoSecondsAfter()
+        public void InfractionsAreOffWhileTheVehicleRespawnsAndWatchItAgainTwoSecondsAfter()
         {
             var simulator = Simulator();
             var gearShift = Object.FindObjectOfType<WrongGearShiftInfraction>();
+            var vehicle = simulator.Resolve<IVehicleService>().MainVehicle;
+            vehicle.Model3D.transform.position = new Vector3(5, 0, 5);
 
             simulator.Resolve<IVehicleService>().SpawnVehicle();
+            Assert.Same(vehicle, simulator.Resolve<IVehicleService>().MainVehicle);
+            Assert.Equal(Vector3.zero, vehicle.Model3D.transform.position);
             Assert.False(gearShift.gameObject.activeSelf);
             PlayerLoop.Run(1.9f);
             Assert.False(gearShift.gameObject.activeSelf);
             PlayerLoop.Run(0.2f);
             Assert.True(gearShift.gameObject.activeSelf);
+            vehicle.Dynamics.GetInteriorComponent<IIgnitionController>().SetKeyStatus(IgnitionState.Ignite);
+            PlayerLoop.Run(3.2f);
+            Assert.Equal(InfractionId.WrongIgnition, Assert.Single(simulatorEvents).Id);
         }
 
         [Fact]

@@ -39,10 +39,17 @@ namespace TellaDor.Services
         public void SpawnVehicle()
         {
             OnStartSpawn?.Invoke();
-            if (MainVehicle != null) UnityEngine.Object.Destroy(MainVehicle.Model3D);
-            var model3D = _container.InstantiatePrefab(StaticInfo.Prefab);
-            var dynamics = Vehicle.Create(model3D.GetComponent<VehicleBase>(), StaticInfo.ExcavatorSettings);
-            MainVehicle = new SpawnedVehicle(model3D, dynamics);
+            if (MainVehicle == null)
+            {
+                var model3D = _container.InstantiatePrefab(StaticInfo.Prefab);
+                var dynamics = Vehicle.Create(model3D.GetComponent<VehicleBase>(), StaticInfo.ExcavatorSettings);
+                MainVehicle = new SpawnedVehicle(model3D, dynamics);
+            }
+            else
+            {
+                MainVehicle.Model3D.transform.position = StaticInfo.Prefab.transform.position;
+                MainVehicle.Model3D.transform.rotation = StaticInfo.Prefab.transform.rotation;
+            }
             OnCompletedSpawn?.Invoke();
         }
     }

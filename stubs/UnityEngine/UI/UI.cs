@@ -9,7 +9,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        private bool _isOn = true;
+        [SerializeField] private bool _isOn = true;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
         public bool isOn
