@@ -103,7 +103,7 @@ namespace UnityEngine
         {
             var clones = new Dictionary<Object, Object>();
             var copy = Clone(null, clones);
-            foreach (var pair in clones.Where(pair => pair.Key is Component && !(pair.Key is Transform)).ToArray())
+            foreach (var pair in clones.Where(pair => pair.Key is Component && !(pair.Key is Transform)))
             {
                 CopySerializedFields(pair.Key, pair.Value, typeof(Component), clones);
             }
