@@ -44,7 +44,7 @@ namespace UnityEngine
         {
             foreach (var go in GameObject.All.ToArray()) Object.DestroyImmediate(go);
             invokes.Clear();
-            Networking.NetworkServer.Listening.Clear();
+            Networking.NetworkServer.Shutdown();
             Resources.Clear();
             Time.time = 0;
             Time.deltaTime = 0;

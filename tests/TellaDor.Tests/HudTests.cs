@@ -79,6 +79,8 @@ namespace TellaDor.Tests
 
             PlayerLoop.RunFrame(0.1f);
             Assert.Equal(TelemetryId.Emissions, Assert.Single(graph.Channels).Id);
+            ((Toggle)graph.EmissionToggle).isOn = false;
+            Assert.False(graph.Channels[0].Visible);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Linq;
 using Example;
 using TellaDor.Services;
 using TellaDor.Services.Infraction;
+using TellaDor.Services.Network.Messages;
 using TellaDor.Services.Replay;
 using UnityEngine;
 using VehicleDynamics;
@@ -65,6 +66,7 @@ namespace TellaDor.Tests
             Assert.Equal((0, 1, 1), (service.Count(Category.Security), service.Count(Category.Efficiency), service.Count(InfractionId.WrongGearShift)));
             Assert.Equal(InfractionId.WrongGearShift, Assert.Single(postEvents).Id);
             Assert.Equal(40, Assert.Single(postPoints).CurrentEfficiencyPoints);
+            Assert.Equal((100, 40), (post.SecurityCurrentPoints, post.EfficiencyCurrentPoints));
             simulator.Resolve<IVehicleService>().MainVehicle.Dynamics.GetInteriorComponent<IIgnitionController>().SetKeyStatus(IgnitionState.Off);
             Assert.Equal(0, instructor.Resolve<IVehicleService>().MainVehicle.Dynamics.VehicleBase.data.Get(Channel.Input, InputData.Key));
 
@@ -198,6 +200,23 @@ namespace TellaDor.Tests
             Assert.Equal(2, service.GetInfractionList().Count);
             PlayerLoop.Run(2f);
             Assert.Equal(2, forwarded.Count);
+            replay.Resolve<IOrchestrator>().UnloadExercise();
+            Assert.Empty(service.GetInfractionList());
+        }
+
+        [Fact]
+        public void HostRelaysAClientsMessageToEachOtherClient()
+        {
+            var configuration = new Configuration.Configuration();
+            var host = new NetworkMessageService(configuration, true);
+            var sender = new NetworkMessageService(configuration, false);
+            var received = new List<InfractionPointsNetMessage>();
+            host.RegisterServerBroadcastOthers<InfractionPointsNetMessage>(NetMessageType.INFRACTION_POINTS_EVENT);
+            foreach (var client in new[] { host, new NetworkMessageService(configuration, false) })
+                client.RegisterClientMessageHandler<InfractionPointsNetMessage>(NetMessageType.INFRACTION_POINTS_EVENT, message => received.Add((InfractionPointsNetMessage)message));
+
+            sender.ClientSendMessageToServer(NetMessageType.INFRACTION_POINTS_EVENT, new InfractionPointsNetMessage(80, 40));
+            Assert.Equal(new[] { (80, 40), (80, 40) }, received.Select(m => (m.SecurityPoints, m.EfficiencyPoints)));
         }
 
         [Fact]

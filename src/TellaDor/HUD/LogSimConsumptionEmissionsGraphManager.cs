@@ -22,7 +22,7 @@ namespace TellaDor.HUD
         }
         private void OnEmissionValueChanged(bool status)
         {
-            ShowChannel(1, (EmissionToggle as Toggle).isOn);
+            ShowChannel(Channels.FindIndex(channel => channel.Id == TelemetryId.Emissions), (EmissionToggle as Toggle).isOn);
         }
 
         protected override void CreateChannels()

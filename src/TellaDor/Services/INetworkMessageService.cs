@@ -25,8 +25,8 @@ namespace TellaDor.Services
     public interface INetworkMessageService
     {
         void RegisterServerMessageHandler(NetMessageType type, Action<NetworkMessage> handler);
-        void RegisterServerBroadcastOthers<T>(NetMessageType type) where T : BaseNetMessage;
-        NetworkMessageID RegisterClientMessageHandler<T>(NetMessageType type, Action<BaseNetMessage> handler) where T : BaseNetMessage;
+        void RegisterServerBroadcastOthers<T>(NetMessageType type) where T : BaseNetMessage, new();
+        NetworkMessageID RegisterClientMessageHandler<T>(NetMessageType type, Action<BaseNetMessage> handler) where T : BaseNetMessage, new();
         void UnRegisterClientMessageHandler(NetworkMessageID id);
         void ServerSendMessageToOthers(NetMessageType type, BaseNetMessage message);
         void ClientSendMessageToServer(NetMessageType type, BaseNetMessage message);

@@ -9,7 +9,7 @@ namespace TellaDor.Services
 {
     public class NetworkMessageService : INetworkMessageService
     {
-        private readonly NetworkServer _server;
+        private readonly bool _isHost;
         private readonly NetworkClient _client = new NetworkClient();
         private readonly Dictionary<NetMessageType, List<Action<NetworkMessage>>> _serverHandlers = new Dictionary<NetMessageType, List<Action<NetworkMessage>>>();
         private readonly Dictionary<NetMessageType, List<(NetworkMessageID id, Action<NetworkMessage> handler)>> _clientHandlers = new Dictionary<NetMessageType, List<(NetworkMessageID, Action<NetworkMessage>)>>();
@@ -17,34 +17,32 @@ namespace TellaDor.Services
         public NetworkMessageService(IConfiguration configuration, bool isHost)
         {
             int port = configuration.GetIntValue("Network_Port");
-            if (isHost)
-            {
-                _server = new NetworkServer();
-                _server.Listen(port);
-            }
+            _isHost = isHost;
+            if (isHost) NetworkServer.Listen(port);
             _client.Connect(configuration.GetStrValue("Network_ServerAddress"), port);
         }
 
         public void RegisterServerMessageHandler(NetMessageType type, Action<NetworkMessage> handler)
         {
-            if (_server == null) return;
+            if (!_isHost) return;
             if (!_serverHandlers.TryGetValue(type, out var handlers))
             {
                 _serverHandlers[type] = handlers = new List<Action<NetworkMessage>>();
-                _server.RegisterHandler((short)type, message => handlers.ToList().ForEach(h => h(message)));
+                NetworkServer.RegisterHandler((short)type, message => handlers.ToList().ForEach(h => h(message)));
             }
             handlers.Add(handler);
         }
 
-        public void RegisterServerBroadcastOthers<T>(NetMessageType type) where T : BaseNetMessage
+        public void RegisterServerBroadcastOthers<T>(NetMessageType type) where T : BaseNetMessage, new()
         {
             RegisterServerMessageHandler(type, message =>
             {
-                foreach (var connection in _server.connections.Where(c => c != message.conn)) connection.Send((short)type, message.ReadMessage<T>());
+                var received = message.ReadMessage<T>();
+                foreach (var connection in NetworkServer.connections.Where(c => c != message.conn)) connection.Send((short)type, received);
             });
         }
 
-        public NetworkMessageID RegisterClientMessageHandler<T>(NetMessageType type, Action<BaseNetMessage> handler) where T : BaseNetMessage
+        public NetworkMessageID RegisterClientMessageHandler<T>(NetMessageType type, Action<BaseNetMessage> handler) where T : BaseNetMessage, new()
         {
             if (!_clientHandlers.TryGetValue(type, out var handlers))
             {
@@ -63,7 +61,7 @@ namespace TellaDor.Services
 
         public void ServerSendMessageToOthers(NetMessageType type, BaseNetMessage message)
         {
-            foreach (var connection in _server.connections.Where(c => c.connectionId != _client.connection.connectionId)) connection.Send((short)type, message);
+            foreach (var connection in NetworkServer.connections.Where(c => c.connectionId != _client.connection.connectionId)) connection.Send((short)type, message);
         }
 
         public void ClientSendMessageToServer(NetMessageType type, BaseNetMessage message)

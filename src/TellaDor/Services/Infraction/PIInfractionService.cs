@@ -22,8 +22,8 @@ namespace TellaDor.Services.Infraction
         private NetworkMessageID _infractionMaxPointsMessageId;
         public int SecurityMaxPoints { get; set; }
         public int EfficiencyMaxPoints { get; set; }
-        public int SecurityCurrentPoints { get; }
-        public int EfficiencyCurrentPoints { get; }
+        public int SecurityCurrentPoints { get; private set; }
+        public int EfficiencyCurrentPoints { get; private set; }
         private NetworkMessageID _networkMessageId1;
 
         public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
@@ -67,6 +67,8 @@ namespace TellaDor.Services.Infraction
         private void OnNotifyInfractionPoints(BaseNetMessage message)
         {
             var infractionMessage = (message as InfractionPointsNetMessage);
+            SecurityCurrentPoints = infractionMessage.SecurityPoints;
+            EfficiencyCurrentPoints = infractionMessage.EfficiencyPoints;
             var data = new InfractionPointsData(infractionMessage.SecurityPoints, infractionMessage.EfficiencyPoints);
             if (ObjectUtil.IsNotNull(OnInfractionPoints))
             {

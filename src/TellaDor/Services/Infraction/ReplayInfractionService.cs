@@ -49,7 +49,7 @@ namespace TellaDor.Services.Infraction
         public void FinalizeInScene()
         {
             _infractionEventDataList.Clear();
-            _infractionEventDataList = null;
+            _infractionEventDataList = new List<InfractionEventData>();
         }
 
         public void InitInfractionList()

@@ -27,6 +27,7 @@ namespace TellaDor.Services.Infraction
             if (_vehicleService.IsServiceReady)
             {
                 SubscribeToBus();
+                _initialized = true;
             }
             else
             {
@@ -148,6 +149,7 @@ namespace TellaDor.Services.Infraction
 
         public override void Dispose()
         {
+            _vehicleService.OnServiceReady -= OnVehicleReady;
             UnsubscribeToBus();
             base.Dispose();
         }

@@ -2,8 +2,8 @@ namespace TellaDor.Services.Network.Messages
 {
     public class InfractionPointsNetMessage : BaseNetMessage
     {
-        public int SecurityPoints { get; private set; }
-        public int EfficiencyPoints { get; private set; }
+        public int SecurityPoints;
+        public int EfficiencyPoints;
 
         public InfractionPointsNetMessage()
         {
