@@ -70,11 +70,11 @@ namespace TellaDor.HUD
             ShowChannel(1, (WLBucketPositionToggle as Toggle).isOn);
         }
         
-        private void OnBHLBoomValueChanged(bool arg0)
+        private void OnBHLBoomValueChanged(bool status)
         {
             ShowChannel(2, (BHLBoomPositionToggle as Toggle).isOn);
         }
-        private void OnBHLBucketValueChanged(bool arg0)
+        private void OnBHLBucketValueChanged(bool status)
         {
             ShowChannel(3, (BHLBucketPositionToggle as Toggle).isOn);
         }
@@ -84,15 +84,15 @@ namespace TellaDor.HUD
             ShowChannel(4, (LoadPercentToggle as Toggle).isOn);
         }
 
-        private void OnBDZBucketValueChanged(bool arg0)
+        private void OnBDZBucketValueChanged(bool status)
         {
             ShowChannel(7, (BDZBucketToggle as Toggle).isOn);
         }
-        private void OnBDZBoomValueChanged(bool arg0)
+        private void OnBDZBoomValueChanged(bool status)
         {
             ShowChannel(6, (BDZBoomPositionToggle as Toggle).isOn);
         }
-        private void OnRipperLiftValueChanged(bool arg0)
+        private void OnRipperLiftValueChanged(bool status)
         {
             ShowChannel(5, (RipperLiftToggle as Toggle).isOn);
         }

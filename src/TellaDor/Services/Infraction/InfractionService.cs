@@ -127,10 +127,10 @@ namespace TellaDor.Services.Infraction
 
         private void OnCompletedVehicleSpawned()
         {
-            _coroutineService.StartCoroutine(this, DelayCoroutiene());
+            _coroutineService.StartCoroutine(this, DelayCoroutine());
         }
 
-        private IEnumerator<float> DelayCoroutiene()
+        private IEnumerator<float> DelayCoroutine()
         {
             yield return CoroutineUtils.WaitForSeconds(2);
             foreach ( var inf in _infractions.Values)
@@ -180,11 +180,11 @@ namespace TellaDor.Services.Infraction
 
                 if (exerciseInfractions.Any(inf => variantCollision.Contains(inf.ID)))
                 {
-                    if (exerciseInfractions.All(colgen =>  colgen.ID != 32.ToString("000")))
+                    if (exerciseInfractions.All(inf => inf.ID != ((int)InfractionId.GeneralCollision).ToString("000")))
                     {
                         foreach (var infraction in allInfractions)
                         {
-                            if (((int)infraction.infractionId).ToString("D3") == 32.ToString("D3"))
+                            if (((int)infraction.infractionId).ToString("D3") == ((int)InfractionId.GeneralCollision).ToString("D3"))
                             {
                                 filteredInfrs = filteredInfrs.Concat(new IInfraction[] { infraction });
                                 break;

@@ -18,13 +18,13 @@ namespace TellaDor.Services.Infraction
         public override event ServiceInitializationFailed OnServiceFailed;
         private event Action<InfractionEventData> OnAnyInfraction;
         private event Action<InfractionPointsData> OnInfractionPoints;
-        private NetworkMessageID _networkMessageId;
+        private NetworkMessageID _infractionMessageId;
         private NetworkMessageID _infractionMaxPointsMessageId;
         public int SecurityMaxPoints { get; set; }
         public int EfficiencyMaxPoints { get; set; }
         public int SecurityCurrentPoints { get; private set; }
         public int EfficiencyCurrentPoints { get; private set; }
-        private NetworkMessageID _networkMessageId1;
+        private NetworkMessageID _infractionPointsMessageId;
 
         public void InitializeInScene(IExerciseConfiguration exerciseConfiguration)
         {
@@ -36,10 +36,10 @@ namespace TellaDor.Services.Infraction
 
             _displayInfractions = _configuration.ProductModel.ProductInfractionsNotification;
 
-            _networkMessageId = _netService.RegisterClientMessageHandler<InfractionNetMessage>(NetMessageType.INFRACTION_EVENT, OnNotifyInfraction);
+            _infractionMessageId = _netService.RegisterClientMessageHandler<InfractionNetMessage>(NetMessageType.INFRACTION_EVENT, OnNotifyInfraction);
             _netService.RegisterServerBroadcastOthers<EmptyNetMessage>(NetMessageType.INFRACTION_MAXPOINTS_REQUEST);
             _infractionMaxPointsMessageId = _netService.RegisterClientMessageHandler<InfractionPointsNetMessage>(NetMessageType.INFRACTION_MAXPOINTS_RESPONSE, ReceiveInfractionMaxPointsSync);
-            _networkMessageId1 = _netService.RegisterClientMessageHandler<InfractionPointsNetMessage>(NetMessageType.INFRACTION_POINTS_EVENT, OnNotifyInfractionPoints);
+            _infractionPointsMessageId = _netService.RegisterClientMessageHandler<InfractionPointsNetMessage>(NetMessageType.INFRACTION_POINTS_EVENT, OnNotifyInfractionPoints);
 
             _netService.ClientSendMessageToServer(NetMessageType.INFRACTION_MAXPOINTS_REQUEST, new EmptyNetMessage());
 
@@ -48,9 +48,9 @@ namespace TellaDor.Services.Infraction
 
         public void FinalizeInScene()
         {
-            _netService.UnRegisterClientMessageHandler(_networkMessageId);
+            _netService.UnRegisterClientMessageHandler(_infractionMessageId);
             _netService.UnRegisterClientMessageHandler(_infractionMaxPointsMessageId);
-            _netService.UnRegisterClientMessageHandler(_networkMessageId1);
+            _netService.UnRegisterClientMessageHandler(_infractionPointsMessageId);
         }
 
         private void OnNotifyInfraction(BaseNetMessage message)
