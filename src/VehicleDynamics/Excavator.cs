@@ -296,8 +296,8 @@ namespace VehicleDynamics
             }
             
 
-            var collisionCondition1 = SwingValues.collisionPoint + BoomValues.collisionPoint + ArmValues.collisionPoint + RearBucketValues.collisionPoint != Vector3.zero; //If any has a collision
-            CollisionFriction(collisionCondition1);
+            var anyJointCollides = SwingValues.collisionPoint + BoomValues.collisionPoint + ArmValues.collisionPoint + RearBucketValues.collisionPoint != Vector3.zero;
+            CollisionFriction(anyJointCollides);
         }
 
         protected bool IsAffectedByCollision(Vector3 directionToCheck, Joint checkingJoint, Transform directionTransform)

@@ -73,9 +73,7 @@ namespace VehicleDynamics
                     break;
             }
 
-            var tempEnableCondition = enabledAccelFailure || enabledAutoIdleFailure;
-            var tempCap = enabledAutoIdleFailure ? 0 : accelerationCap;
-            RPMControl.LockAcceleratorToValue(tempEnableCondition, tempCap);
+            RPMControl.LockAcceleratorToValue(enabledAccelFailure || enabledAutoIdleFailure, enabledAutoIdleFailure ? 0 : accelerationCap);
         }
 
         public bool IsFailing => unlockedHydraulicsFailure || enabledAccelFailure || enabledAutoIdleFailure;

@@ -11,7 +11,6 @@ public class HydraulicsPrelubrication : MonoBehaviour, IHydraulicsPrelubrication
 
     private bool _initialized;
 
-    private bool isPrelubricating;
     public bool IsPrelubricating { get; private set; } 
     private float prelubricationTime;
     public void SetVehicle(Vehicle vehicle)

@@ -4,7 +4,7 @@ namespace VehicleDynamics
 {
     public interface IStabilizers
     {
-        float LefttInput { get; }
+        float LeftInput { get; }
         float RightInput { get; }
         float LeftPositionRatio { get; }
         float RightPositionRatio { get; }

@@ -12,7 +12,7 @@ public class RabbitTurtleController : MonoBehaviour, IRabbitTurtleController, IV
     [SerializeField]
     private float turtleRatioModifier = 2f;
 
-    private float rabbitDifferentRatio;
+    private float rabbitDifferentialRatio;
     private bool isTurtle;
     private VPVehicleController vehicleController;
 
@@ -25,7 +25,7 @@ public class RabbitTurtleController : MonoBehaviour, IRabbitTurtleController, IV
 
     public void SetVehiclePhysics (VehicleBase vehiclebase) {
         vehicleController = (VPVehicleController)vehiclebase;
-        rabbitDifferentRatio = vehicleController.differential.gearRatio;
+        rabbitDifferentialRatio = vehicleController.differential.gearRatio;
         isTurtle = false;
     }
 
@@ -37,14 +37,14 @@ public class RabbitTurtleController : MonoBehaviour, IRabbitTurtleController, IV
     {
         bool wasModeChanged = isTurtle;
         isTurtle = false;
-        vehicleController.differential.gearRatio = rabbitDifferentRatio;
+        vehicleController.differential.gearRatio = rabbitDifferentialRatio;
         if(wasModeChanged) OnModeChanged?.Invoke();
     }
 
     public void SetTurtleMode(){ 
         bool wasModeChanged = IsRabbit;
         isTurtle = true;
-        vehicleController.differential.gearRatio = rabbitDifferentRatio * turtleRatioModifier;
+        vehicleController.differential.gearRatio = rabbitDifferentialRatio * turtleRatioModifier;
         if(wasModeChanged) OnModeChanged?.Invoke();
     }
 

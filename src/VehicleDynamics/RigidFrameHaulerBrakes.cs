@@ -39,7 +39,7 @@ public class RigidFrameHaulerBrakes : IRigidFrameHaulerBrakes, IVehiclePhysicsRe
 
     public void SetRetarderBrake(float value){
         RetarderPedal = value;
-        VPvehicle.data.Set(Channel.Input, 2, Utils.Float2ODBII(RetarderPedal, 10000));
+        VPvehicle.data.Set(Channel.Input, InputData.Brake, Utils.Float2ODBII(RetarderPedal, 10000));
     }
 
     public void SetServiceBrake(float value){
@@ -114,7 +114,7 @@ public class RigidFrameHaulerBrakes : IRigidFrameHaulerBrakes, IVehiclePhysicsRe
 
     private bool AutoBrakeEnable(){
         return VPvehicle.speed < 0.5f && gearbox.GetAutomaticMode() != GearboxAutomaticGear.N &&
-            (float)VPvehicle.data.Get(Channel.Input, InputData.Throttle) / 10000f <= 0.1f &&
+            VPvehicle.data.Get(Channel.Input, InputData.Throttle) / 10000f <= 0.1f &&
             VPvehicle.autoSpeedMode == VPDieselElectricController.AutoSpeedMode.Off;
     }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace VehicleDynamics {
 public class Stabilizers : IStabilizers
 {
-    public float LefttInput { get; private set; }
+    public float LeftInput { get; private set; }
     public float RightInput { get; private set; }
     private StabilizersControl stabilizersControl;
     private IEngine engine;
@@ -26,8 +26,8 @@ public class Stabilizers : IStabilizers
     }
 
     public void SetLeftInput(float input){
-        LefttInput = (engine.IsWorking()) ? input : 0;
-        stabilizersControl.leftInput = LefttInput;
+        LeftInput = (engine.IsWorking()) ? input : 0;
+        stabilizersControl.leftInput = LeftInput;
     }
 
     public void SetRightInput(float input){
@@ -42,7 +42,7 @@ public class Stabilizers : IStabilizers
 
     public bool IsMoving()
     {
-        bool leftMoving = ((LefttInput > 0 && LeftPositionRatio < 1) || (LefttInput < 0 && LeftPositionRatio > 0));
+        bool leftMoving = ((LeftInput > 0 && LeftPositionRatio < 1) || (LeftInput < 0 && LeftPositionRatio > 0));
         bool rightMoving = ((RightInput > 0 && RightPositionRatio < 1) || (RightInput < 0 && RightPositionRatio > 0));
         return leftMoving || rightMoving;
     }
