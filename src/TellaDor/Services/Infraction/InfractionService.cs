@@ -184,7 +184,7 @@ namespace TellaDor.Services.Infraction
                     {
                         foreach (var infraction in allInfractions)
                         {
-                            if (((int)infraction.infractionId).ToString("D3") == ((int)InfractionId.GeneralCollision).ToString("D3"))
+                            if (infraction.infractionId == InfractionId.GeneralCollision)
                             {
                                 filteredInfrs = filteredInfrs.Concat(new IInfraction[] { infraction });
                                 break;
